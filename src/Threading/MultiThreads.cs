@@ -82,14 +82,15 @@ namespace Melvoza.Library.Threading
         /// </summary>
         public void Start()
         {
-            // With nothing queued, OnCompleted is raised here at once; the workers then find the
-            // queue empty, exit, and the watch thread raises it a second time.
+            // With nothing queued, OnCompleted is raised here at once and the gate stays shut, so
+            // the watch thread does not raise it a second time.
             if (_workItems == null || _workItems.Count == 0)
             {
                 if (OnCompleted != null)
                 {
                     OnCompleted(this, new EventArgs());
                 }
+                return;
             }
 
             _mre.Set();
@@ -136,9 +137,7 @@ namespace Melvoza.Library.Threading
                 _mre.WaitOne();
 
                 WorkItem item = null;
-                // This locks the list itself, while QueueWorkItem locks the static _workItemsLock,
-                // so the two do not exclude each other.
-                lock (_workItems)
+                lock (_workItemsLock)
                 {
                     if (_workItems != null && _workItems.Count > 0)
                     {
