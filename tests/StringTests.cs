@@ -18,6 +18,7 @@ namespace Melvoza.Library.Tests
             Assert.Equal(4, ChineseString.Length("a中b"));
             Assert.Equal("a", ChineseString.SubString("a中b", 0, 2));
             Assert.Equal("a中", ChineseString.SubString("a中b", 0, 3));
+            Assert.Equal("b中", ChineseString.SubString("ab中c", 1, 3));
         }
 
         [Fact]

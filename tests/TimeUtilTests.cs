@@ -23,11 +23,16 @@ namespace Melvoza.Library.Tests
         [Fact]
         public void TimestampsConvertBothWays()
         {
-            DateTime expected = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).ToLocalTime().AddSeconds(1700000000);
+            DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+            DateTime expected = epoch.AddSeconds(1700000000).ToLocalTime();
+            DateTime summer = epoch.AddSeconds(1690000000);
 
             Assert.Equal(expected, TimeUtil.FromTimestamp("1700000000"));
             Assert.Equal(expected, TimeUtil.FromTimestamp(1700000000L));
             Assert.Equal(1700000000.5, TimeUtil.ToTimestamp(expected.AddMilliseconds(500)));
+            Assert.Equal(summer.ToLocalTime(), TimeUtil.FromTimestamp(1690000000L));
+            Assert.Equal(1690000000, TimeUtil.ToTimestamp(summer.ToLocalTime()));
+            Assert.Equal(1690000000, TimeUtil.ToTimestamp(summer));
             Assert.Throws<FormatException>(() => TimeUtil.FromTimestamp("abc"));
         }
     }

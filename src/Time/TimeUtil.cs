@@ -42,14 +42,14 @@ namespace Melvoza.Library.Time
         /// <returns></returns>
         public static DateTime FromTimestamp(string timestamp)
         {
-            // The epoch is shifted into the local time zone so that the result comes out as local
-            // time.
-            DateTime start = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
+            // The epoch is taken in UTC and the result turned into local time with the offset of
+            // its own date, so daylight saving time is kept.
+            DateTime start = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             // Appending seven zeros turns seconds into 100-nanosecond ticks, e.g. "1" becomes
             // 10000000 ticks, which is one second; a non-numeric string makes long.Parse throw.
             long lTime = long.Parse(timestamp + "0000000");
             TimeSpan toNow = new TimeSpan(lTime);
-            return start.Add(toNow);
+            return start.Add(toNow).ToLocalTime();
         }
         /// <summary>
         /// 将Unix时间戳转换为Datetime类型时间
@@ -67,10 +67,10 @@ namespace Melvoza.Library.Time
         /// <returns></returns>
         public static double ToTimestamp(DateTime time)
         {
-            // This uses the same local epoch as FromTimestamp, so converting back and forth gives
-            // the same value; a fractional seconds part is kept.
-            DateTime start = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
-            return (time - start).TotalSeconds;
+            // A local or unspecified time is turned into UTC with the offset of its own date and
+            // counted from the same UTC epoch as FromTimestamp; a fractional seconds part is kept.
+            DateTime start = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+            return (time.ToUniversalTime() - start).TotalSeconds;
         }
     }
 }

@@ -51,7 +51,7 @@ namespace Melvoza.Library.Util
         {
             StringBuilder strb = new StringBuilder();
             int len = 0;
-            foreach (char s in str.ToCharArray())
+            foreach (char s in str.Substring(startIndex).ToCharArray())
             {
                 if (IsChinese(s))
                 {

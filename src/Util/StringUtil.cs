@@ -140,7 +140,7 @@ namespace Melvoza.Library.Util
 
                 // The replacement uses the exact casing of the match, so every copy of the same
                 // escape is replaced in one pass.
-                str = str.Replace("\\u" + src + desc, strGBK);
+                str = str.Replace(match.Value, strGBK);
 
             }
 
