@@ -141,9 +141,8 @@ namespace Melvoza.Library.Threading
                 {
                     if (_workItems != null && _workItems.Count > 0)
                     {
-                        int firstIndex = 0;
-                        item = _workItems[firstIndex];
-                        _workItems.RemoveAt(firstIndex);
+                        item = _workItems[0];
+                        _workItems.RemoveAt(0);
                     }
                     else
                     {
