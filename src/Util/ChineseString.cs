@@ -16,7 +16,7 @@ namespace Melvoza.Library.Util
         {
             // This checks only the basic CJK block U+4E00 to U+9FA5; full-width punctuation and
             // extension characters count as one.
-            return c >= (char)0x4E00 && c <= (char)0x9FA5;
+            return c >= 0x4E00 && c <= 0x9FA5;
         }
         /// <summary>
         /// 返回字符串长度,中文为2个字节
