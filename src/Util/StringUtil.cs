@@ -123,13 +123,13 @@ namespace Melvoza.Library.Util
 
             foreach (Match match in rex.Matches(str))
             {
-                string src = match.Groups[1].Value;
-                string desc = match.Groups[2].Value;
+                string highHex = match.Groups[1].Value;
+                string lowHex = match.Groups[2].Value;
 
                 //低字节
-                int lowByte = int.Parse(desc, System.Globalization.NumberStyles.HexNumber);
+                int lowByte = int.Parse(lowHex, System.Globalization.NumberStyles.HexNumber);
                 //高字节
-                int highByte = int.Parse(src, System.Globalization.NumberStyles.HexNumber);
+                int highByte = int.Parse(highHex, System.Globalization.NumberStyles.HexNumber);
 
                 //将高低字节存储到缓存中
                 buffer[0] = (byte)(lowByte);
